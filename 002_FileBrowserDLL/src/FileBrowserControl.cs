@@ -319,7 +319,15 @@ namespace FileBrowserDLL
 			// this ACL rather than the inherited one.
 			farUser = new FileSystemAccessRule(SystemInformation.UserName, FileSystemRights.FullControl, AccessControlType.Allow);
 			dsSecurity = new DirectorySecurity();
-			dsSecurity.AddAccessRule(farUser);
+			// Mono maps only well-known accounts to SIDs; there the folders keep no rule of
+			// their own, as its file system has no ACLs.
+			try
+			{
+				dsSecurity.AddAccessRule(farUser);
+			}
+			catch(IdentityNotMappedException)
+			{
+			}
 		}
         #endregion
 
