@@ -42,7 +42,7 @@ namespace FileBrowserDLL
 		private string sExtText;
 
 		private char [] cDot = { '.' };
-        private char[] cSlash = { '\\' };
+        private char[] cSlash = { '\\', '/' };
         private Timer tmRenameTimer;
         private ToolStripMenuItem miCreate;
         private ToolStripSeparator miSplitThree;
@@ -851,14 +851,12 @@ namespace FileBrowserDLL
                 if (ndDelete.ImageIndex == 0 && drDialog == DialogResult.OK)
                 {
                     Directory.Delete(ndDelete.FullPath, true);
-                    // Removing from tvFileView.Nodes, the top-level collection, only finds
-                    // top-level nodes.
-                    this.tvFileView.Nodes.Remove(ndDelete);
+                    ndDelete.Remove();
                 }
                 else if (drDialog == DialogResult.OK)
                 {
                     File.Delete(ndDelete.FullPath);
-                    this.tvFileView.Nodes.Remove(ndDelete);
+                    ndDelete.Remove();
                 }
             }
         }
@@ -1399,7 +1397,7 @@ namespace FileBrowserDLL
                                         {
                                             this.sExtText = e.Label;
                                             this.tmRenameTimer.Enabled = true;
-                                            this.tvFileView.Nodes.Remove(e.Node);
+                                            e.Node.Remove();
                                         }
                                     }
                                     else if(drResult == DialogResult.Cancel)
@@ -1418,7 +1416,7 @@ namespace FileBrowserDLL
                                     }
                                     else if (nRenameResult == 2)
                                     {
-                                        this.tvFileView.Nodes.Remove(e.Node);
+                                        e.Node.Remove();
                                     }
                                 }
                             }
@@ -1441,7 +1439,7 @@ namespace FileBrowserDLL
                                 {
                                     this.sExtText = e.Label + "." + this.sExtension;
                                     this.tmRenameTimer.Enabled = true;
-                                    this.tvFileView.Nodes.Remove(e.Node);
+                                    e.Node.Remove();
                                 }
                             }
                         }
@@ -1628,7 +1626,7 @@ namespace FileBrowserDLL
 										ndTemp.SelectedImageIndex = 0;
 										if(this.NodeContainsPastePath(this.tvFileView.SelectedNode, sPathsOne[sPathsOne.Length - 1]))
 										{
-											this.tvFileView.Nodes.Remove(FindSpecifiedNode(this.tvFileView.SelectedNode.FullPath + "\\" + sPathsOne[sPathsOne.Length - 1]));
+											FindSpecifiedNode(this.tvFileView.SelectedNode.FullPath + "\\" + sPathsOne[sPathsOne.Length - 1]).Remove();
 										}
 										this.CreateNodeStructure(ndTemp, this.tvFileView.SelectedNode.FullPath + "\\" + sPathsOne[sPathsOne.Length - 1]);
 										this.tvFileView.SelectedNode.Nodes.Add(ndTemp);
@@ -1654,7 +1652,7 @@ namespace FileBrowserDLL
 										// target folder.
 										if(!this.tvFileView.SelectedNode.Nodes.Contains(this.FindSpecifiedNode(this.sCutCopy[i])))
 										{
-											this.tvFileView.SelectedNode.Nodes.Remove(this.FindSpecifiedNode(this.sCutCopy[i]));
+											this.FindSpecifiedNode(this.sCutCopy[i]).Remove();
 										}
 										if(!this.NodeContainsPastePath(this.tvFileView.SelectedNode, sPathsOne[sPathsOne.Length - 1]))
 										{
@@ -1670,10 +1668,10 @@ namespace FileBrowserDLL
 										TreeNode ndTemp = new TreeNode(sPathsOne[sPathsOne.Length - 1]);
 										ndTemp.ImageIndex = 0;
 										ndTemp.SelectedImageIndex = 0;
-										this.tvFileView.Nodes.Remove(FindSpecifiedNode(this.sCutCopy[i]));
+										FindSpecifiedNode(this.sCutCopy[i]).Remove();
 										if(this.NodeContainsPastePath(this.tvFileView.SelectedNode, sPathsOne[sPathsOne.Length - 1]))
 										{
-											this.tvFileView.Nodes.Remove(FindSpecifiedNode(this.tvFileView.SelectedNode.FullPath + "\\" + sPathsOne[sPathsOne.Length - 1]));
+											FindSpecifiedNode(this.tvFileView.SelectedNode.FullPath + "\\" + sPathsOne[sPathsOne.Length - 1]).Remove();
 										}
 										this.CreateNodeStructure(ndTemp, this.tvFileView.SelectedNode.FullPath + "\\" + sPathsOne[sPathsOne.Length - 1]);
 										this.tvFileView.SelectedNode.Nodes.Add(ndTemp);
@@ -1715,7 +1713,7 @@ namespace FileBrowserDLL
 										ndAdd.SelectedImageIndex = 0;
 										if(this.NodeContainsPastePath(this.tvFileView.SelectedNode, sPathsOne[sPathsOne.Length -1]))
 										{
-											this.tvFileView.Nodes.Remove(FindSpecifiedNode(this.tvFileView.SelectedNode.FullPath + "\\" + sPathsOne[sPathsOne.Length -1]));
+											FindSpecifiedNode(this.tvFileView.SelectedNode.FullPath + "\\" + sPathsOne[sPathsOne.Length -1]).Remove();
 										}
 										this.CreateNodeStructure(ndAdd, this.tvFileView.SelectedNode.FullPath + "\\" + sPathsOne[sPathsOne.Length -1]);
 										this.tvFileView.SelectedNode.Nodes.Add(ndAdd);
