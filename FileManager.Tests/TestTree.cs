@@ -141,7 +141,7 @@ namespace FileManager.Tests
         {
             Point point = Center(node);
             Raise("OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, point.X, point.Y, 0));
-            Drop(new DataObject(node), target);
+            Drop(new DataObject(node), target, (DragDropEffects)typeof(FileBrowserControl).GetField("CurrentEffect", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Control));
             Raise("OnMouseUp", new MouseEventArgs(MouseButtons.Left, 1, point.X, point.Y, 0));
         }
 
@@ -174,12 +174,19 @@ namespace FileManager.Tests
             return new[] { 0, 2, 3, 4, 6, 8 }.Select(index => menu.Items[index].Enabled).ToArray();
         }
 
-        /// <summary>Drops the data on the node, as a drag from the tree or from another program does.</summary>
-        public void Drop(IDataObject data, TreeNode target)
+        /// <summary>
+        /// Drops the data on the node, as a drag from the tree or from another program does: the drop
+        /// only happens when the tree takes an effect that the source allows.
+        /// </summary>
+        public void Drop(IDataObject data, TreeNode target, DragDropEffects allowed = DragDropEffects.Copy)
         {
             Point point = Tree.PointToScreen(Center(target));
-            Raise("OnDragEnter", new DragEventArgs(data, 0, point.X, point.Y, DragDropEffects.All, DragDropEffects.None));
-            Raise("OnDragDrop", new DragEventArgs(data, 0, point.X, point.Y, DragDropEffects.All, DragDropEffects.Copy));
+            var args = new DragEventArgs(data, 0, point.X, point.Y, allowed, DragDropEffects.None);
+            Raise("OnDragEnter", args);
+            args = new DragEventArgs(data, 0, point.X, point.Y, allowed, args.Effect);
+            Raise("OnDragOver", args);
+            Assert.True((args.Effect & allowed) != 0, "the tree refuses the drop");
+            Raise("OnDragDrop", new DragEventArgs(data, 0, point.X, point.Y, allowed, args.Effect));
             Pump();
         }
 

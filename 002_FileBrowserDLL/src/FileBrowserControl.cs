@@ -510,7 +510,8 @@ namespace FileBrowserDLL
 		{
 			Point tempP = ((TreeView)sender).PointToClient(new Point(e.X, e.Y));
 			TreeNode tempNode = ((TreeView)sender).GetNodeAt(tempP);
-            e.Effect = this.CurrentEffect;
+            // Files dragged in from outside stay a copy, as ManagerDragEnter set.
+            e.Effect = e.Data.GetDataPresent(DataFormats.FileDrop, false) ? DragDropEffects.Copy : this.CurrentEffect;
 
             if (tempNode != null)
             {
