@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using Xunit;
 
@@ -92,6 +93,30 @@ namespace FileManager.Tests
                 Assert.False(File.Exists(tree.Disk("a.txt")));
                 Assert.Equal("a.txt", File.ReadAllText(tree.Disk("c.txt")));
                 Assert.Equal(new[] { "Docs", "c.txt" }, TestTree.Texts(tree.Tree.Nodes[0]));
+            }
+        }
+
+        [Fact]
+        public void RenameOntoAnExistingFileWithAnotherOrNoExtension()
+        {
+            using (var tree = new TestTree("a.txt", "b.txt", "c.png"))
+            {
+                tree.Answer(DialogResult.Cancel);
+                tree.Rename(tree.Node("a.txt"), "b");
+                tree.Node("a.txt").EndEdit(true);
+                TestTree.Pump();
+                Assert.True(File.Exists(tree.Disk("a.txt")));
+                Assert.Equal(new[] { "a.txt", "b.txt", "c.png" }, System.Linq.Enumerable.OrderBy(TestTree.Texts(tree.Tree.Nodes[0]), text => text, System.StringComparer.Ordinal));
+
+                tree.Answer(DialogResult.OK);
+                tree.Rename(tree.Node("a.txt"), "b");
+                tree.Answer(DialogResult.OK, DialogResult.OK);
+                tree.Rename(tree.Node("b.txt"), "c.png");
+                Assert.Equal(3, tree.Messages.Count(message => message.StartsWith("File Already Exists")));
+                Assert.Equal(4, tree.Messages.Count);
+                Assert.Equal("a.txt", File.ReadAllText(tree.Disk("c.png")));
+                Assert.Equal(new[] { "c.png" }, TestTree.Texts(tree.Tree.Nodes[0]));
+                Assert.Equal(8, tree.Node("c.png").ImageIndex);
             }
         }
 

@@ -1396,8 +1396,6 @@ namespace FileBrowserDLL
                                         }
                                         else if (nRenameResult == 2)
                                         {
-                                            this.sExtText = e.Label;
-                                            this.tmRenameTimer.Enabled = true;
                                             e.Node.Remove();
                                         }
                                     }
@@ -1428,8 +1426,6 @@ namespace FileBrowserDLL
                                 {
                                     e.CancelEdit = true;
                                     e.Node.BeginEdit();
-                                    this.sExtText = e.Label + "." + this.sExtension;
-                                    this.tmRenameTimer.Enabled = true;
                                 }
                                 else if (nRenameResult == 1)
                                 {
@@ -1438,8 +1434,6 @@ namespace FileBrowserDLL
                                 }
                                 else if(nRenameResult == 2)
                                 {
-                                    this.sExtText = e.Label + "." + this.sExtension;
-                                    this.tmRenameTimer.Enabled = true;
                                     e.Node.Remove();
                                 }
                             }
@@ -1511,7 +1505,6 @@ namespace FileBrowserDLL
         {
             if (this.sExtText != null)
             {
-                // This assumes the renamed node is still selected when the tick runs.
                 this.tvFileView.SelectedNode.Text = this.sExtText;
                 string[] sTree = this.sExtText.Split(cDot);
                 this.tvFileView.SelectedNode.ImageIndex = IconHelper.GetImageIndex("." + sTree[sTree.Length - 1]);
