@@ -67,6 +67,9 @@ namespace FileManager.Tests
                 Assert.Equal(new[] { "File Type Change: Are You Sure You Want To Change The File Type?" }, tree.Messages.ToArray());
                 Assert.True(File.Exists(tree.Disk("Docs/c.png")));
                 Assert.Equal(8, tree.Node("Docs/c.png").ImageIndex);
+                tree.Rename(tree.Node("Docs/c.png"), "d.png");
+                Assert.True(File.Exists(tree.Disk("Docs/d.png")));
+                Assert.Equal(new[] { "d.png" }, TestTree.Texts(tree.Node("Docs")));
 
                 tree.Rename(tree.Node("Photos"), "Pictures");
                 Assert.True(Directory.Exists(tree.Disk("Pictures")));
@@ -106,7 +109,7 @@ namespace FileManager.Tests
                 tree.Node("a.txt").EndEdit(true);
                 TestTree.Pump();
                 Assert.True(File.Exists(tree.Disk("a.txt")));
-                Assert.Equal(new[] { "a.txt", "b.txt", "c.png" }, System.Linq.Enumerable.OrderBy(TestTree.Texts(tree.Tree.Nodes[0]), text => text, System.StringComparer.Ordinal));
+                Assert.Equal(new[] { "a.txt", "b.txt", "c.png" }, TestTree.Texts(tree.Tree.Nodes[0]).OrderBy(text => text, System.StringComparer.Ordinal));
 
                 tree.Answer(DialogResult.OK);
                 tree.Rename(tree.Node("a.txt"), "b");
@@ -148,9 +151,9 @@ namespace FileManager.Tests
         }
 
         [Fact]
-        public void PasteOfACutOverAFileOfTheSameNameAsksFirst()
+        public void PasteOfACutOntoTheSameNameAsksForAFileAndMergesAFolder()
         {
-            using (var tree = new TestTree("a.txt", "Target/a.txt"))
+            using (var tree = new TestTree("a.txt", "Target/a.txt", "Docs/Inner/b.txt", "Docs/c.txt", "Target/Docs/old.txt"))
             {
                 tree.Answer(DialogResult.Cancel);
                 tree.Click(tree.Node("a.txt"), "Cut");
@@ -165,7 +168,16 @@ namespace FileManager.Tests
                 Assert.Equal("a.txt", File.ReadAllText(tree.Disk("Target/a.txt")));
                 Assert.False(File.Exists(tree.Disk("a.txt")));
                 Assert.Null(tree.Node("a.txt"));
-                Assert.Equal(new[] { "a.txt" }, TestTree.Texts(tree.Node("Target")));
+
+                tree.Click(tree.Node("Docs"), "Cut");
+                tree.Click(tree.Node("Target"), "Paste");
+                Assert.True(File.Exists(tree.Disk("Target/Docs/Inner/b.txt")) && File.Exists(tree.Disk("Target/Docs/c.txt")) && File.Exists(tree.Disk("Target/Docs/old.txt")));
+                Assert.False(Directory.Exists(tree.Disk("Docs")));
+                Assert.Equal(new[] { "Target" }, TestTree.Texts(tree.Tree.Nodes[0]));
+                Assert.Equal(new[] { "Docs", "a.txt" }, TestTree.Texts(tree.Node("Target")));
+                Assert.Equal(new[] { "Inner", "c.txt", "old.txt" }, TestTree.Texts(tree.Node("Target/Docs")).OrderBy(text => text, System.StringComparer.Ordinal));
+                Assert.NotNull(tree.Node("Target/Docs/Inner/b.txt"));
+                Assert.Equal(2, tree.Messages.Count);
             }
         }
 
@@ -184,7 +196,7 @@ namespace FileManager.Tests
                 Assert.True(File.Exists(tree.Disk("Target/Docs/c.txt")));
                 Assert.True(File.Exists(tree.Disk("Target/Docs/old.txt")));
                 Assert.Equal(new[] { "Docs", "a.txt" }, TestTree.Texts(tree.Node("Target")));
-                Assert.Equal(new[] { "Inner", "c.txt", "old.txt" }, System.Linq.Enumerable.OrderBy(TestTree.Texts(tree.Node("Target/Docs")), text => text, System.StringComparer.Ordinal));
+                Assert.Equal(new[] { "Inner", "c.txt", "old.txt" }, TestTree.Texts(tree.Node("Target/Docs")).OrderBy(text => text, System.StringComparer.Ordinal));
                 Assert.NotNull(tree.Node("Target/Docs/Inner/b.txt"));
                 Assert.Empty(tree.Messages);
             }

@@ -756,13 +756,8 @@ namespace FileBrowserDLL
 					}
 					else
 					{
-						// After Directory.Move the source sDirs[i] is gone, so the HasSubFiles
-						// check below looks at a path that no longer exists.
+						// Directory.Move takes the folder's files with it.
 						Directory.Move(sDirs[i], sPathTwo + "\\" + sParts[sParts.Length - 1]);
-						if (this.HasSubFiles(sDirs[i] + "\\"))
-						{
-							BatchCopyFiles(sDirs[i] + "\\", sPathTwo + "\\" + sParts[sParts.Length - 1]);
-						}
 					}
                 }
                 else
