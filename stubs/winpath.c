@@ -41,26 +41,20 @@ static const char *slashes(const char *path, int slot)
 #define TWO_PATHS(ret, name, params, args) \
 	ret name params { NEXT(name); from = slashes(from, 0); to = slashes(to, 1); return next args; }
 
-int open(const char *path, int flags, ...)
-{
-	NEXT(open);
-	va_list ap;
-	va_start(ap, flags);
-	mode_t mode = (flags & (O_CREAT | O_TMPFILE)) ? va_arg(ap, mode_t) : 0;
-	va_end(ap);
-	return next(slashes(path, 0), flags, mode);
-}
+/* open and open64 take a mode only when they may create the file. */
+#define OPEN(name) \
+	int name(const char *path, int flags, ...) \
+	{ \
+		NEXT(name); \
+		va_list ap; \
+		va_start(ap, flags); \
+		mode_t mode = (flags & (O_CREAT | O_TMPFILE)) ? va_arg(ap, mode_t) : 0; \
+		va_end(ap); \
+		return next(slashes(path, 0), flags, mode); \
+	}
 
-int open64(const char *path, int flags, ...)
-{
-	NEXT(open64);
-	va_list ap;
-	va_start(ap, flags);
-	mode_t mode = (flags & (O_CREAT | O_TMPFILE)) ? va_arg(ap, mode_t) : 0;
-	va_end(ap);
-	return next(slashes(path, 0), flags, mode);
-}
-
+OPEN(open)
+OPEN(open64)
 ONE_PATH(int, stat, (const char *path, struct stat *buf), (path, buf))
 ONE_PATH(int, stat64, (const char *path, struct stat64 *buf), (path, buf))
 ONE_PATH(int, lstat, (const char *path, struct stat *buf), (path, buf))
