@@ -148,12 +148,24 @@ namespace FileManager.Tests
         /// <summary>Holds Ctrl down on the X server until disposed.</summary>
         public static IDisposable HoldCtrl()
         {
-            Process xdotool = Process.Start(new ProcessStartInfo("xdotool", "keydown Control_L sleep 30") { UseShellExecute = false });
+            var held = new CtrlHeld { Xdotool = Process.Start(new ProcessStartInfo("xdotool", "keydown Control_L sleep 30") { UseShellExecute = false }) };
             for (DateTime end = DateTime.Now.AddSeconds(10); FileBrowserControl.GetKeyState(FileBrowserControl.VirtualKeyStates.VK_CONTROL) >= 0 && DateTime.Now < end; )
             {
                 Thread.Sleep(20);
             }
-            return xdotool;
+            return held;
+        }
+
+        /// <summary>xdotool lets go of the keys it holds when it ends.</summary>
+        sealed class CtrlHeld : IDisposable
+        {
+            public Process Xdotool;
+
+            public void Dispose()
+            {
+                Xdotool.Kill();
+                Xdotool.WaitForExit();
+            }
         }
 
         /// <summary>Plays another program that cuts (2) or copies (5) files, and Windows telling the viewers.</summary>
