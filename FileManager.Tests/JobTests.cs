@@ -24,7 +24,7 @@ namespace FileManager.Tests
         [Fact]
         public void DeleteAsksThenRemovesFromDiskAndTree()
         {
-            using (var tree = new TestTree("Docs/a.txt", "Docs/Inner/b.txt", "keep.txt"))
+            using (var tree = new TestTree("Docs/a.txt", "Docs/Inner/b.txt", "Music/Sub/d.txt", "keep.txt"))
             {
                 tree.Answer(DialogResult.OK);
                 tree.Click(tree.Node("Docs/a.txt"), "Delete");
@@ -45,9 +45,17 @@ namespace FileManager.Tests
                 Assert.Equal(new[] { "Delete: Are You Sure You Want To Delete The Selected Item?" }, tree.Messages.GetRange(0, 1).ToArray());
                 Assert.Equal(3, tree.Messages.Count);
 
+                tree.Answer(DialogResult.OK);
+                tree.Click(tree.Node("Music"), "Cut");
+                tree.Tree.SelectedNode = tree.Node("Music");
+                tree.Key(Keys.Delete);
+                Assert.False(Directory.Exists(tree.Disk("Music")));
+                Assert.Null(tree.Node("Music"));
+                Assert.Equal(4, tree.Messages.Count);
+
                 tree.Tree.SelectedNode = tree.Tree.Nodes[0];
                 tree.Key(Keys.Delete);
-                Assert.Equal(3, tree.Messages.Count);
+                Assert.Equal(4, tree.Messages.Count);
                 Assert.True(Directory.Exists(tree.Root));
             }
         }

@@ -842,9 +842,7 @@ namespace FileBrowserDLL
             {
                 DialogResult drDialog = MessageBox.Show("Are You Sure You Want To Delete The Selected Item?", "Delete", MessageBoxButtons.OKCancel, MessageBoxIcon.Question);
 
-                // Only index 0 counts as a folder here; a folder shown with the cut icon (18)
-                // falls through to File.Delete.
-                if (ndDelete.ImageIndex == 0 && drDialog == DialogResult.OK)
+                if ((ndDelete.ImageIndex == 0 || ndDelete.ImageIndex == 18) && drDialog == DialogResult.OK)
                 {
                     Directory.Delete(ndDelete.FullPath, true);
                     ndDelete.Remove();
@@ -2001,7 +1999,7 @@ namespace FileBrowserDLL
 		{
             string[] sPaths = sPath.Split(cSlash);
             string[] sSelectedNode = this.tvFileView.Nodes[0].FullPath.Split(cSlash);
-            // Compares only the first two backslash-separated segments (drive and first folder)
+            // Compares only the first two separator-separated segments (drive and first folder)
             // with the root node's path, so any path under the root's top folder counts as "inside
             // the tree"; a root path with fewer than two segments would make sPaths[1] or
             // sSelectedNode[1] throw.
