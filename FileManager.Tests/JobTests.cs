@@ -161,7 +161,7 @@ namespace FileManager.Tests
         [Fact]
         public void PasteOfACutOntoTheSameNameAsksForAFileAndMergesAFolder()
         {
-            using (var tree = new TestTree("a.txt", "Target/a.txt", "Docs/Inner/b.txt", "Docs/c.txt", "Target/Docs/old.txt"))
+            using (var tree = new TestTree("a.txt", "Target/a.txt", "Docs/Inner/b.txt", "Docs/c.txt", "Target/Docs/old.txt", "More/Pics/x.png", "More/Pics/Sub/s.txt", "More/To/Pics/x.png"))
             {
                 tree.Answer(DialogResult.Cancel);
                 tree.Click(tree.Node("a.txt"), "Cut");
@@ -181,11 +181,29 @@ namespace FileManager.Tests
                 tree.Click(tree.Node("Target"), "Paste");
                 Assert.True(File.Exists(tree.Disk("Target/Docs/Inner/b.txt")) && File.Exists(tree.Disk("Target/Docs/c.txt")) && File.Exists(tree.Disk("Target/Docs/old.txt")));
                 Assert.False(Directory.Exists(tree.Disk("Docs")));
-                Assert.Equal(new[] { "Target" }, TestTree.Texts(tree.Tree.Nodes[0]));
+                Assert.Equal(new[] { "More", "Target" }, TestTree.Texts(tree.Tree.Nodes[0]).OrderBy(text => text, System.StringComparer.Ordinal));
                 Assert.Equal(new[] { "Docs", "a.txt" }, TestTree.Texts(tree.Node("Target")));
                 Assert.Equal(new[] { "Inner", "c.txt", "old.txt" }, TestTree.Texts(tree.Node("Target/Docs")).OrderBy(text => text, System.StringComparer.Ordinal));
                 Assert.NotNull(tree.Node("Target/Docs/Inner/b.txt"));
                 Assert.Equal(2, tree.Messages.Count);
+
+                // A file that is not overwritten, or cannot be, stays in the source folder.
+                tree.Answer(DialogResult.Cancel);
+                tree.Click(tree.Node("More/Pics"), "Cut");
+                tree.Click(tree.Node("More/To"), "Paste");
+                Assert.Equal("More/Pics/x.png", File.ReadAllText(tree.Disk("More/Pics/x.png")));
+                Assert.True(File.Exists(tree.Disk("More/To/Pics/Sub/s.txt")));
+                Assert.Equal(new[] { "x.png" }, TestTree.Texts(tree.Node("More/Pics")));
+                Assert.NotNull(tree.Node("More/To/Pics/Sub/s.txt"));
+
+                tree.Answer(DialogResult.OK);
+                using (new FileStream(tree.Disk("More/To/Pics/x.png"), FileMode.Open, FileAccess.Read, FileShare.None))
+                {
+                    tree.Click(tree.Node("More/Pics"), "Cut");
+                    tree.Click(tree.Node("More/To"), "Paste");
+                }
+                Assert.Equal("More/Pics/x.png", File.ReadAllText(tree.Disk("More/Pics/x.png")));
+                Assert.StartsWith("Can't Access File: ", tree.Messages.Last());
             }
         }
 
@@ -251,6 +269,10 @@ namespace FileManager.Tests
                 Assert.Equal(8, tree.Node("Target/pic.png").ImageIndex);
                 Assert.NotNull(tree.Node("Target/Pack/Inner/deep.txt"));
                 Assert.Equal(new[] { "pic.png", "Pack" }, TestTree.Texts(tree.Node("Target")));
+
+                System.Drawing.Point empty = tree.Tree.PointToScreen(new System.Drawing.Point(1, tree.Tree.ClientSize.Height - 1));
+                tree.Raise("OnDragDrop", new DragEventArgs(data, 0, empty.X, empty.Y, DragDropEffects.Copy, DragDropEffects.Copy));
+                Assert.Equal(new[] { "Target" }, TestTree.Texts(tree.Tree.Nodes[0]));
             }
         }
 
@@ -271,6 +293,16 @@ namespace FileManager.Tests
                 Assert.Equal("deep", File.ReadAllText(tree.Disk("Copies/Pack/Inner/deep.txt")));
                 Assert.NotNull(tree.Node("Copies/Pack/Inner/deep.txt"));
                 Assert.NotNull(tree.Node("Copies/notes.txt"));
+
+                // Mono's tree lays its rows out wrongly once a node of a closed folder is replaced,
+                // so Copies is open, as it is for a user who looks at what it holds.
+                tree.Answer(DialogResult.Cancel, DialogResult.Cancel);
+                tree.Node("Copies").Expand();
+                tree.ClipboardChanged(files, 2);
+                tree.Click(tree.Node("Copies"), "Paste");
+                Assert.True(File.Exists(files[0]) && File.Exists(Path.Combine(files[1], "Inner", "deep.txt")));
+                Assert.Equal(2, tree.Messages.Count);
+                tree.Messages.Clear();
 
                 tree.ClipboardChanged(files, 2);
                 tree.Click(tree.Node("Target"), "Paste");

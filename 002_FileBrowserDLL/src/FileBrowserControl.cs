@@ -49,6 +49,7 @@ namespace FileBrowserDLL
         private ToolStripMenuItem miFolder;
 
 		private bool bClipPaste;
+		private bool bFileSkipped;
 		private int nOperation;
 		private string [] sCutCopy;
 
@@ -409,9 +410,12 @@ namespace FileBrowserDLL
 					{
 						//Create a TreeNode object and find the node where the reference has been released					
 						Point p = ((TreeView)sender).PointToClient(new Point(e.X, e.Y));
-						// ndNode is null when the drop lands on empty space, and its FullPath is
-						// used just below.
+						// A drop on empty space is ignored, as for nodes dragged within the tree.
 						TreeNode ndNode = ((TreeView)sender).GetNodeAt(p);
+						if(ndNode == null)
+						{
+							continue;
+						}
 						
 						//Add new node to the TreeView
 						if(IsFile(strFiles[i]))
@@ -615,10 +619,18 @@ namespace FileBrowserDLL
             if (ndNodeOne.ImageIndex == 0 || ndNodeOne.ImageIndex == 18)
             {
                 // When the target folder already exists, the contents are merged into it and then
-                // the source tree is deleted from disk.
+                // the source tree is deleted from disk, unless a file of it was not copied: then the
+                // source stays, and its node shows what is left of it.
                 if (Directory.Exists(sDest))
                 {
+                    this.bFileSkipped = false;
                     CopyMoveFolder(ndNodeOne, ndNodeTwo, false);
+                    if (this.bFileSkipped)
+                    {
+                        ndNodeOne.Nodes.Clear();
+                        this.CreateNodeStructure(ndNodeOne, ndNodeOne.FullPath);
+                        return;
+                    }
 					Directory.Delete(ndNodeOne.FullPath, true);
 					ndNodeOne.Remove();
                 }
@@ -790,14 +802,20 @@ namespace FileBrowserDLL
                     if (drResult == DialogResult.OK)
                     {
 						// If an overwrite the user accepted fails with an IOException, that file
-						// is skipped and the rest of the batch goes on.
+						// is skipped, the user is told, and the rest of the batch goes on.
 						try
 						{
                         	File.Copy(sFiles[i], sDest + "\\" + sParts[sParts.Length - 1], true);
 						}
-						catch(IOException)
+						catch(IOException e)
 						{
+							MessageBox.Show("Can't Access File " + e.Message, "Can't Access File", MessageBoxButtons.OK, MessageBoxIcon.Error);
+							this.bFileSkipped = true;
 						}
+                    }
+                    else
+                    {
+                        this.bFileSkipped = true;
                     }
                 }
                 else
@@ -822,9 +840,15 @@ namespace FileBrowserDLL
 						{
 	                        File.Copy(sFiles[i], sPathTwo + "\\" + sParts[sParts.Length - 1], true);
 						}
-						catch(IOException)
+						catch(IOException e)
 						{
+							MessageBox.Show("Can't Access File " + e.Message, "Can't Access File", MessageBoxButtons.OK, MessageBoxIcon.Error);
+							this.bFileSkipped = true;
 						}
+                    }
+                    else
+                    {
+                        this.bFileSkipped = true;
                     }
                 }
                 else
@@ -1573,13 +1597,17 @@ namespace FileBrowserDLL
         {
             if (this.sCutCopy != null)
             {
-                for (int i = 0; i < this.sCutCopy.Length; i++)
+                // Clipboard.Clear below sends WM_DRAWCLIPBOARD, which resets sCutCopy and
+                // nOperation, so the loop works on its own copies of them.
+                string[] sClipPaths = this.sCutCopy;
+                int nClipOperation = this.nOperation;
+                for (int i = 0; i < sClipPaths.Length; i++)
                 {
-                    int nContainsPathResult = this.ContainsPastePath(this.sCutCopy[i]);
-                    string[] sPathsOne = this.sCutCopy[i].Split(cSlash);
+                    int nContainsPathResult = this.ContainsPastePath(sClipPaths[i]);
+                    string[] sPathsOne = sClipPaths[i].Split(cSlash);
                     string[] sPathsTwo = sPathsOne[sPathsOne.Length - 1].Split(cDot);
 					
-					switch(this.nOperation)
+					switch(nClipOperation)
 					{
 						case 1:
 						
@@ -1587,9 +1615,9 @@ namespace FileBrowserDLL
 								// and 1 means it already has a node; only 1 removes the old node.
 								if(nContainsPathResult == 0)
 								{
-									if(IsFile(this.sCutCopy[i]))
+									if(IsFile(sClipPaths[i]))
 									{
-										if(!this.CopyMoveFile(this.sCutCopy[i], this.tvFileView.SelectedNode.FullPath + "\\" + sPathsOne[sPathsOne.Length - 1], false))
+										if(!this.CopyMoveFile(sClipPaths[i], this.tvFileView.SelectedNode.FullPath + "\\" + sPathsOne[sPathsOne.Length - 1], false))
 										{
 											continue;
 										}
@@ -1607,7 +1635,8 @@ namespace FileBrowserDLL
 									}
 									else
 									{
-										this.CopyMoveFolder(this.sCutCopy[i], this.tvFileView.SelectedNode.FullPath + "\\" + sPathsOne[sPathsOne.Length - 1], false);
+										this.bFileSkipped = false;
+										this.CopyMoveFolder(sClipPaths[i], this.tvFileView.SelectedNode.FullPath + "\\" + sPathsOne[sPathsOne.Length - 1], false);
 										TreeNode ndTemp = new TreeNode(sPathsOne[sPathsOne.Length - 1]);
 										ndTemp.ImageIndex = 0;
 										ndTemp.SelectedImageIndex = 0;
@@ -1619,27 +1648,27 @@ namespace FileBrowserDLL
 										this.tvFileView.SelectedNode.Nodes.Add(ndTemp);
 										Clipboard.Clear();
 										// The folder has already been moved, so this only deletes
-										// a source that is still there.
-										if(Directory.Exists(this.sCutCopy[i]))
+										// a source that is still there and kept no file back.
+										if(Directory.Exists(sClipPaths[i]) && !this.bFileSkipped)
 										{
-											Directory.Delete(this.sCutCopy[i], true);
+											Directory.Delete(sClipPaths[i], true);
 										}								
 									}
 								}
 								else if(nContainsPathResult == 1)
 								{
 									
-									if(IsFile(this.sCutCopy[i]))
+									if(IsFile(sClipPaths[i]))
 									{
-										if(!this.CopyMoveFile(this.sCutCopy[i], this.tvFileView.SelectedNode.FullPath + "\\" + sPathsOne[sPathsOne.Length - 1], false))
+										if(!this.CopyMoveFile(sClipPaths[i], this.tvFileView.SelectedNode.FullPath + "\\" + sPathsOne[sPathsOne.Length - 1], false))
 										{
 											continue;
 										}
 										// The old node is removed only when it is not under the
 										// target folder.
-										if(!this.tvFileView.SelectedNode.Nodes.Contains(this.FindSpecifiedNode(this.sCutCopy[i])))
+										if(!this.tvFileView.SelectedNode.Nodes.Contains(this.FindSpecifiedNode(sClipPaths[i])))
 										{
-											this.FindSpecifiedNode(this.sCutCopy[i]).Remove();
+											this.FindSpecifiedNode(sClipPaths[i]).Remove();
 										}
 										if(!this.NodeContainsPastePath(this.tvFileView.SelectedNode, sPathsOne[sPathsOne.Length - 1]))
 										{
@@ -1651,11 +1680,12 @@ namespace FileBrowserDLL
 									}
 									else
 									{
-										this.CopyMoveFolder(this.sCutCopy[i], this.tvFileView.SelectedNode.FullPath + "\\" + sPathsOne[sPathsOne.Length - 1], false);
+										this.bFileSkipped = false;
+										this.CopyMoveFolder(sClipPaths[i], this.tvFileView.SelectedNode.FullPath + "\\" + sPathsOne[sPathsOne.Length - 1], false);
 										TreeNode ndTemp = new TreeNode(sPathsOne[sPathsOne.Length - 1]);
 										ndTemp.ImageIndex = 0;
 										ndTemp.SelectedImageIndex = 0;
-										FindSpecifiedNode(this.sCutCopy[i]).Remove();
+										FindSpecifiedNode(sClipPaths[i]).Remove();
 										if(this.NodeContainsPastePath(this.tvFileView.SelectedNode, sPathsOne[sPathsOne.Length - 1]))
 										{
 											FindSpecifiedNode(this.tvFileView.SelectedNode.FullPath + "\\" + sPathsOne[sPathsOne.Length - 1]).Remove();
@@ -1663,9 +1693,9 @@ namespace FileBrowserDLL
 										this.CreateNodeStructure(ndTemp, this.tvFileView.SelectedNode.FullPath + "\\" + sPathsOne[sPathsOne.Length - 1]);
 										this.tvFileView.SelectedNode.Nodes.Add(ndTemp);
 										Clipboard.Clear();
-										if(Directory.Exists(this.sCutCopy[i]))
+										if(Directory.Exists(sClipPaths[i]) && !this.bFileSkipped)
 										{
-											Directory.Delete(this.sCutCopy[i], true);
+											Directory.Delete(sClipPaths[i], true);
 										}	
 									}
 								}
@@ -1677,15 +1707,15 @@ namespace FileBrowserDLL
 						
 								if(nContainsPathResult == 0 || nContainsPathResult == 1)
 								{
-									if(IsFile(this.sCutCopy[i]))
+									if(IsFile(sClipPaths[i]))
 									{
 										if(this.NodeContainsPastePath(this.tvFileView.SelectedNode, sPathsOne[sPathsOne.Length -1]))
 										{
-											this.CopyMoveFile(this.sCutCopy[i], this.tvFileView.SelectedNode.FullPath + "\\" + sPathsOne[sPathsOne.Length -1], true);
+											this.CopyMoveFile(sClipPaths[i], this.tvFileView.SelectedNode.FullPath + "\\" + sPathsOne[sPathsOne.Length -1], true);
 										}
 										else
 										{
-											this.CopyMoveFile(this.sCutCopy[i], this.tvFileView.SelectedNode.FullPath + "\\" + sPathsOne[sPathsOne.Length -1], true);
+											this.CopyMoveFile(sClipPaths[i], this.tvFileView.SelectedNode.FullPath + "\\" + sPathsOne[sPathsOne.Length -1], true);
 											TreeNode ndAdd = new TreeNode(sPathsOne[sPathsOne.Length -1]);
 											ndAdd.ImageIndex = IconHelper.GetImageIndex("." + sPathsTwo[sPathsTwo.Length -1]);
 											ndAdd.SelectedImageIndex = ndAdd.ImageIndex;
@@ -1694,7 +1724,7 @@ namespace FileBrowserDLL
 									}
 									else
 									{
-										this.CopyMoveFolder(this.sCutCopy[i], this.tvFileView.SelectedNode.FullPath + "\\" + sPathsOne[sPathsOne.Length -1], true);
+										this.CopyMoveFolder(sClipPaths[i], this.tvFileView.SelectedNode.FullPath + "\\" + sPathsOne[sPathsOne.Length -1], true);
 										TreeNode ndAdd = new TreeNode(sPathsOne[sPathsOne.Length -1]);
 										ndAdd.ImageIndex = 0;
 										ndAdd.SelectedImageIndex = 0;
