@@ -248,7 +248,7 @@ namespace FileBrowserDLL
             // miPaste
             // 
             this.miPaste.Name = "miPaste";
-            this.miPaste.ShortcutKeys = ((System.Windows.Forms.Keys)((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.P)));
+            this.miPaste.ShortcutKeys = ((System.Windows.Forms.Keys)((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.V)));
             this.miPaste.Size = new System.Drawing.Size(158, 22);
             this.miPaste.Text = "Paste";
             this.miPaste.Click += new System.EventHandler(this.PasteClickHandler);
@@ -410,9 +410,10 @@ namespace FileBrowserDLL
 					{
 						//Create a TreeNode object and find the node where the reference has been released					
 						Point p = ((TreeView)sender).PointToClient(new Point(e.X, e.Y));
-						// A drop on empty space is ignored, as for nodes dragged within the tree.
+						// A drop on empty space or on a file is ignored, as for nodes dragged
+						// within the tree.
 						TreeNode ndNode = ((TreeView)sender).GetNodeAt(p);
-						if(ndNode == null)
+						if(ndNode == null || (ndNode.ImageIndex != 0 && ndNode.ImageIndex != 18))
 						{
 							continue;
 						}
@@ -424,9 +425,8 @@ namespace FileBrowserDLL
 							{
 								CopyMoveFile(strFiles[i], ndNode.FullPath + "\\" + sPathsOne[sPathsOne.Length -1], true);
 							}
-							else
+							else if(CopyMoveFile(strFiles[i], ndNode.FullPath + "\\" + sPathsOne[sPathsOne.Length -1], true))
 							{
-								CopyMoveFile(strFiles[i], ndNode.FullPath + "\\" + sPathsOne[sPathsOne.Length -1], true);
 								TreeNode ndAdd = new TreeNode(sPathsOne[sPathsOne.Length -1]);
 								ndAdd.ImageIndex = IconHelper.GetImageIndex("." + sPathsTwo[sPathsTwo.Length -1]);
 								ndAdd.SelectedImageIndex = ndAdd.ImageIndex;
@@ -472,9 +472,9 @@ namespace FileBrowserDLL
 
                     //Get reference to the source and destination nodes
                     ndSource = (TreeNode)e.Data.GetData("System.Windows.Forms.TreeNode");
-                    // Drops on empty space, drops of a node onto itself and drags of the root node
-                    // are ignored.
-                    if (ndDest == null || ndSource == this.tvFileView.Nodes[0] || ndDest == ndSource)
+                    // Drops on empty space, drops of a node onto itself or into its own subfolders and
+                    // drags of the root node are ignored.
+                    if (ndDest == null || ndSource == this.tvFileView.Nodes[0] || ndDest == ndSource || ndDest.FullPath.StartsWith(ndSource.FullPath + "\\"))
                     {
 
                     }
@@ -727,11 +727,15 @@ namespace FileBrowserDLL
                 for (int i = 0; i < ndNode.Nodes.Count; i++)
                 {
                     TreeNode ndTempNode = new TreeNode(ndNode.Nodes[i].Text);
-					// A child already present is not added twice; the recursion and icon still run
-					// on the temporary node.
+					// A child already present is not added twice; the recursion and icon go to the
+					// one that is there.
 					if(!NodeContainsText(ndTempNode, ndNewNode))
 					{
                     	ndNewNode.Nodes.Add(ndTempNode);
+					}
+					else
+					{
+						ndTempNode = ndNewNode.Nodes[this.NodeTextPosition(ndTempNode, ndNewNode)];
 					}
                     if (ndNode.Nodes[i].Nodes.Count > 0)
                     {
