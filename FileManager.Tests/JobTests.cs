@@ -110,14 +110,14 @@ namespace FileManager.Tests
         [Fact]
         public void RenameOntoAnExistingFileWithAnotherOrNoExtension()
         {
-            using (var tree = new TestTree("a.txt", "b.txt", "c.png"))
+            using (var tree = new TestTree("a.txt", "b.txt", "c.png", "Docs/e.txt"))
             {
                 tree.Answer(DialogResult.Cancel);
                 tree.Rename(tree.Node("a.txt"), "b");
                 tree.Node("a.txt").EndEdit(true);
                 TestTree.Pump();
                 Assert.True(File.Exists(tree.Disk("a.txt")));
-                Assert.Equal(new[] { "a.txt", "b.txt", "c.png" }, TestTree.Texts(tree.Tree.Nodes[0]).OrderBy(text => text, System.StringComparer.Ordinal));
+                Assert.Equal(new[] { "Docs", "a.txt", "b.txt", "c.png" }, TestTree.Texts(tree.Tree.Nodes[0]).OrderBy(text => text, System.StringComparer.Ordinal));
 
                 tree.Answer(DialogResult.OK);
                 tree.Rename(tree.Node("a.txt"), "b");
@@ -126,8 +126,15 @@ namespace FileManager.Tests
                 Assert.Equal(3, tree.Messages.Count(message => message.StartsWith("File Already Exists")));
                 Assert.Equal(4, tree.Messages.Count);
                 Assert.Equal("a.txt", File.ReadAllText(tree.Disk("c.png")));
-                Assert.Equal(new[] { "c.png" }, TestTree.Texts(tree.Tree.Nodes[0]));
+                Assert.Equal(new[] { "Docs", "c.png" }, TestTree.Texts(tree.Tree.Nodes[0]));
                 Assert.Equal(8, tree.Node("c.png").ImageIndex);
+
+                // Another program has written Docs/f.png since the tree was filled.
+                File.WriteAllText(tree.Disk("Docs/f.png"), "f");
+                tree.Answer(DialogResult.OK, DialogResult.OK);
+                tree.Rename(tree.Node("Docs/e.txt"), "f.png");
+                Assert.Equal("Docs/e.txt", File.ReadAllText(tree.Disk("Docs/f.png")));
+                Assert.Equal(new[] { "Docs", "c.png" }, TestTree.Texts(tree.Tree.Nodes[0]));
             }
         }
 
