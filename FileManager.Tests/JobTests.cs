@@ -52,6 +52,7 @@ namespace FileManager.Tests
                 Assert.False(Directory.Exists(tree.Disk("Music")));
                 Assert.Null(tree.Node("Music"));
                 Assert.Equal(4, tree.Messages.Count);
+                Assert.False(tree.Offers(tree.Tree.Nodes[0])[3]);
 
                 tree.Tree.SelectedNode = tree.Tree.Nodes[0];
                 tree.Key(Keys.Delete);
@@ -162,6 +163,11 @@ namespace FileManager.Tests
                 Assert.Equal(17, tree.Node("Target/a.txt").ImageIndex);
                 Assert.Equal(new[] { "Target" }, TestTree.Texts(tree.Tree.Nodes[0]));
                 Assert.Empty(tree.Messages);
+
+                tree.Click(tree.Node("Target"), "Cut");
+                tree.Click(tree.Node("Target/Docs"), "Paste");
+                Assert.True(File.Exists(tree.Disk("Target/Docs/Inner/b.txt")));
+                Assert.NotNull(tree.Node("Target/Docs/Inner/b.txt"));
             }
         }
 
@@ -231,6 +237,12 @@ namespace FileManager.Tests
                 Assert.Equal(new[] { "Docs", "a.txt" }, TestTree.Texts(tree.Node("Target")));
                 Assert.Equal(new[] { "Inner", "c.txt", "old.txt" }, TestTree.Texts(tree.Node("Target/Docs")).OrderBy(text => text, System.StringComparer.Ordinal));
                 Assert.NotNull(tree.Node("Target/Docs/Inner/b.txt"));
+                Assert.Empty(tree.Messages);
+
+                tree.Answer(DialogResult.OK);
+                tree.Click(tree.Node("a.txt"), "Copy");
+                tree.Click(tree.Tree.Nodes[0], "Paste");
+                Assert.Equal("a.txt", File.ReadAllText(tree.Disk("a.txt")));
                 Assert.Empty(tree.Messages);
             }
         }

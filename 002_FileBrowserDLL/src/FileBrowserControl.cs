@@ -472,9 +472,9 @@ namespace FileBrowserDLL
 
                     //Get reference to the source and destination nodes
                     ndSource = (TreeNode)e.Data.GetData("System.Windows.Forms.TreeNode");
-                    // Drops on empty space, drops of a node onto itself or into its own subfolders and
-                    // drags of the root node are ignored.
-                    if (ndDest == null || ndSource == this.tvFileView.Nodes[0] || ndDest == ndSource || ndDest.FullPath.StartsWith(ndSource.FullPath + "\\"))
+                    // Drops on empty space, drops of a node onto its own folder, onto itself or into its
+                    // own subfolders and drags of the root node are ignored.
+                    if (ndDest == null || ndSource == this.tvFileView.Nodes[0] || ndDest == ndSource.Parent || ndDest == ndSource || ndDest.FullPath.StartsWith(ndSource.FullPath + "\\"))
                     {
 
                     }
@@ -880,6 +880,12 @@ namespace FileBrowserDLL
                     File.Delete(ndDelete.FullPath);
                     ndDelete.Remove();
                 }
+                // A cut or copy of the deleted item, or of one inside it, has nothing left to paste.
+                if (ndCutCopy != null && ndCutCopy.TreeView == null)
+                {
+                    ndCutCopy = null;
+                    this.CutCopyEffect = DragDropEffects.None;
+                }
             }
         }
 		
@@ -1265,6 +1271,12 @@ namespace FileBrowserDLL
 			}
 			else
 			{
+	            // A paste into the item's own folder, into the item or into a folder inside it is
+	            // ignored, as such drops are, and the cut or copy stays.
+	            if (tvFileView.SelectedNode == ndCutCopy.Parent || (tvFileView.SelectedNode.FullPath + "\\").StartsWith(ndCutCopy.FullPath + "\\"))
+	            {
+	                return;
+	            }
 	            // With CutCopyEffect None after a paste or rename, neither branch runs, so pasting
 	            // again does nothing.
 	            if (CutCopyEffect == DragDropEffects.Move)
