@@ -1273,7 +1273,7 @@ namespace FileBrowserDLL
 			{
 	            // A paste into the item's own folder, into the item or into a folder inside it is
 	            // ignored, as such drops are, and the cut or copy stays.
-	            if (tvFileView.SelectedNode == ndCutCopy.Parent || (tvFileView.SelectedNode.FullPath + "\\").StartsWith(ndCutCopy.FullPath + "\\"))
+	            if (ndCutCopy != null && (tvFileView.SelectedNode == ndCutCopy.Parent || (tvFileView.SelectedNode.FullPath + "\\").StartsWith(ndCutCopy.FullPath + "\\")))
 	            {
 	                return;
 	            }
