@@ -2200,13 +2200,13 @@ namespace FileBrowserDLL
 		{
 			switch(m.Msg)
 			{
-				case 0x0308: //WM_DRAWCLIPBOARD
+				case WM_DRAWCLIPBOARD:
 					this.SetClipboard();
 					// Each viewer has to pass WM_DRAWCLIPBOARD on to the next window in the chain,
 					// or viewers registered earlier stop seeing changes.
 					SendMessage(pClipboardViewer, m.Msg, m.WParam, m.LParam);
 					break;
-				case 0x030D: //WM_CHANGECBCHAIN
+				case WM_CHANGECBCHAIN:
 					// When the window being removed is our next link, we take over its successor
 					// from LParam; otherwise the notice is passed on down the chain.
 					if (m.WParam == pClipboardViewer)
