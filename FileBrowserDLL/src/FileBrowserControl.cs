@@ -24,7 +24,7 @@ namespace FileBrowserDLL
 		private ToolStripMenuItem miCut;
 		private ToolStripMenuItem miCopy;
 		private ToolStripMenuItem miPaste;
-		private ToolStripMenuItem Delete;
+		private ToolStripMenuItem miDelete;
 		private ToolStripMenuItem miRename;
 		private ToolStripSeparator miSplit;
 		private ToolStripSeparator miSplitTwo;
@@ -141,7 +141,7 @@ namespace FileBrowserDLL
             this.miCopy = new System.Windows.Forms.ToolStripMenuItem();
             this.miPaste = new System.Windows.Forms.ToolStripMenuItem();
             this.miSplit = new System.Windows.Forms.ToolStripSeparator();
-            this.Delete = new System.Windows.Forms.ToolStripMenuItem();
+            this.miDelete = new System.Windows.Forms.ToolStripMenuItem();
             this.miSplitTwo = new System.Windows.Forms.ToolStripSeparator();
             this.miRename = new System.Windows.Forms.ToolStripMenuItem();
             this.tmRenameTimer = new System.Windows.Forms.Timer(this.components);
@@ -223,7 +223,7 @@ namespace FileBrowserDLL
             this.miCopy,
             this.miPaste,
             this.miSplitTwo,
-            this.Delete,
+            this.miDelete,
             this.miSplitThree,
             this.miRename});
             this.cmContext.Name = "cmContext";
@@ -258,13 +258,13 @@ namespace FileBrowserDLL
             this.miSplit.Name = "miSplit";
             this.miSplit.Size = new System.Drawing.Size(155, 6);
             // 
-            // Delete
+            // miDelete
             // 
-            this.Delete.Name = "Delete";
-            this.Delete.ShortcutKeys = System.Windows.Forms.Keys.Delete;
-            this.Delete.Size = new System.Drawing.Size(158, 22);
-            this.Delete.Text = "Delete";
-            this.Delete.Click += new System.EventHandler(this.DeleteClickHandler);
+            this.miDelete.Name = "miDelete";
+            this.miDelete.ShortcutKeys = System.Windows.Forms.Keys.Delete;
+            this.miDelete.Size = new System.Drawing.Size(158, 22);
+            this.miDelete.Text = "Delete";
+            this.miDelete.Click += new System.EventHandler(this.DeleteClickHandler);
             // 
             // miSplitTwo
             // 
@@ -1096,49 +1096,46 @@ namespace FileBrowserDLL
                     //the root node
                     if (ndShow == this.tvFileView.Nodes[0])
                     {
-                        // Indexes follow the order in cmContext.Items: 0 Create, 2 Cut, 3 Copy, 4
-                        // Paste, 6 Delete, 8 Rename; 1, 5 and 7 are separators. Reordering the
-                        // menu changes what these lines enable.
-                        this.cmContext.Items[0].Enabled = true;
-                        this.cmContext.Items[2].Enabled = false;
-                        this.cmContext.Items[3].Enabled = false;
-                        this.cmContext.Items[6].Enabled = false;
-                        this.cmContext.Items[8].Enabled = false;
+                        this.miCreate.Enabled = true;
+                        this.miCut.Enabled = false;
+                        this.miCopy.Enabled = false;
+                        this.miDelete.Enabled = false;
+                        this.miRename.Enabled = false;
 
                         if (ndCutCopy != null || this.bClipPaste)
                         {
-                            this.cmContext.Items[4].Enabled = true;
+                            this.miPaste.Enabled = true;
                         }
                         else
                         {
-                            this.cmContext.Items[4].Enabled = false;
+                            this.miPaste.Enabled = false;
                         }
                     }
                     else
                     {
-                        this.cmContext.Items[2].Enabled = true;
-                        this.cmContext.Items[3].Enabled = true;
-                        this.cmContext.Items[6].Enabled = true;
-                        this.cmContext.Items[8].Enabled = true;
+                        this.miCut.Enabled = true;
+                        this.miCopy.Enabled = true;
+                        this.miDelete.Enabled = true;
+                        this.miRename.Enabled = true;
 
                         if (ndShow.ImageIndex == 0 || ndShow.ImageIndex == 18)
                         {
-                            this.cmContext.Items[0].Enabled = true;
+                            this.miCreate.Enabled = true;
                             if (ndCutCopy != null || this.bClipPaste)
                             {
-                                this.cmContext.Items[4].Enabled = true;
+                                this.miPaste.Enabled = true;
                             }
                             else
                             {
-                                this.cmContext.Items[4].Enabled = false;
+                                this.miPaste.Enabled = false;
                             }
                         }
                         else
                         {
                             // Files cannot hold new folders or pasted items, so Create and Paste
                             // are only enabled on folders.
-                            this.cmContext.Items[0].Enabled = false;
-                            this.cmContext.Items[4].Enabled = false;
+                            this.miCreate.Enabled = false;
+                            this.miPaste.Enabled = false;
                         }
                     }
 
