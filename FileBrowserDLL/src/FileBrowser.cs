@@ -114,8 +114,8 @@ namespace FileBrowserDLL
 		{
 			try
 			{
-				string[] dirs			= Directory.GetFiles( node.FullPath );
-				if( dirs.Length > 0 )
+				string[] files			= Directory.GetFiles( node.FullPath );
+				if( files.Length > 0 )
 				{
 					return true;
 				}
