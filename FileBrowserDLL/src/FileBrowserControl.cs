@@ -380,8 +380,6 @@ namespace FileBrowserDLL
 		private void ManagerDragDrop(object sender, DragEventArgs e)
 		{
 			//First create local variables that we'll use later...
-			object FileNames;
-			IDataObject dataObject;
 			string[] strFiles;
 			int i;
 			int nContainsPathResult;
@@ -391,13 +389,8 @@ namespace FileBrowserDLL
 			//check if node has files in it then executje file code
 			if(e.Data.GetDataPresent(DataFormats.FileDrop, false))
 			{
-				//Get the object that contains the file(s) being dragged
-				FileNames = null;
-				dataObject = e.Data;
-				FileNames = dataObject.GetData(DataFormats.FileDrop, true);
-
-				//Cast the object as an array of strings
-				strFiles = (string[])FileNames;
+				//Get the file(s) being dragged as an array of strings
+				strFiles = (string[])e.Data.GetData(DataFormats.FileDrop, true);
 				for (i = 0; i < strFiles.Length; i++)
 				{	
 					nContainsPathResult = ContainsPastePath(strFiles[i]);
