@@ -567,14 +567,14 @@ namespace FileBrowserDLL
         }
 		
 		//Copies a file to the target folder node
-		private void CopyFile(TreeNode ndNodeOne, TreeNode ndNodeTwo)
+		private void CopyFile(TreeNode ndSource, TreeNode ndDest)
 		{
 			//Set the clipboard to empty in case it contains a file
 			Clipboard.Clear();
 
 			//Build new path strings
-			string sSrc = ndNodeOne.Parent.FullPath + "\\" + ndNodeOne.Text;
-			string sDest = ndNodeTwo.FullPath + "\\" + ndNodeOne.Text;
+			string sSrc = ndSource.Parent.FullPath + "\\" + ndSource.Text;
+			string sDest = ndDest.FullPath + "\\" + ndSource.Text;
 
 			// If the user declines the overwrite nothing is copied; if the user accepts, the node
 			// that is already there stays and no second node is added.
@@ -591,25 +591,25 @@ namespace FileBrowserDLL
 				File.Copy(sSrc, sDest);
 
 				//Add new TreeViewNode to the tree
-				TreeNode ndNew = new TreeNode(ndNodeOne.Text);
-				ndNodeTwo.Nodes.Add(ndNew);
-				ndNew.ImageIndex = ndNodeOne.ImageIndex;
+				TreeNode ndNew = new TreeNode(ndSource.Text);
+				ndDest.Nodes.Add(ndNew);
+				ndNew.ImageIndex = ndSource.ImageIndex;
 				ndNew.SelectedImageIndex = ndNew.ImageIndex;
 			}
 		}
 
 		//Moves a file or folder to the target folder node
-        private void MoveFileFolder(TreeNode ndNodeOne, TreeNode ndNodeTwo)
+        private void MoveFileFolder(TreeNode ndSource, TreeNode ndDest)
         {
             //Set the clipboard to empty in case it contains a file
             Clipboard.Clear();
 
             //Build new path strings
-            string sSrc = ndNodeOne.Parent.FullPath + "\\" + ndNodeOne.Text;
-            string sDest = ndNodeTwo.FullPath + "\\" + ndNodeOne.Text;
+            string sSrc = ndSource.Parent.FullPath + "\\" + ndSource.Text;
+            string sDest = ndDest.FullPath + "\\" + ndSource.Text;
 
             //Are we dealing with a folder or file?
-            if (ndNodeOne.ImageIndex == 0 || ndNodeOne.ImageIndex == 18)
+            if (ndSource.ImageIndex == 0 || ndSource.ImageIndex == 18)
             {
                 // When the target folder already exists, the contents are merged into it and then
                 // the source tree is deleted from disk, unless a file of it was not copied: then the
@@ -617,27 +617,27 @@ namespace FileBrowserDLL
                 if (Directory.Exists(sDest))
                 {
                     this.bFileSkipped = false;
-                    CopyMoveFolder(ndNodeOne, ndNodeTwo, false);
+                    CopyMoveFolder(ndSource, ndDest, false);
                     if (this.bFileSkipped)
                     {
-                        ndNodeOne.Nodes.Clear();
-                        this.CreateNodeStructure(ndNodeOne, ndNodeOne.FullPath);
+                        ndSource.Nodes.Clear();
+                        this.CreateNodeStructure(ndSource, ndSource.FullPath);
                         return;
                     }
-					Directory.Delete(ndNodeOne.FullPath, true);
-					ndNodeOne.Remove();
+					Directory.Delete(ndSource.FullPath, true);
+					ndSource.Remove();
                 }
                 else
                 {
                     Directory.Move(sSrc, sDest);
-                    TreeNode ndNode = new TreeNode(ndNodeOne.Text);
+                    TreeNode ndNode = new TreeNode(ndSource.Text);
                     // The subtree is copied node by node, because a TreeNode cannot belong to two
                     // parents.
-                    CreateNodeStructure(ndNodeOne, ndNode);
-                    ndNodeTwo.Nodes.Add(ndNode);
-                    ndNode.ImageIndex = ndNodeOne.ImageIndex;
+                    CreateNodeStructure(ndSource, ndNode);
+                    ndDest.Nodes.Add(ndNode);
+                    ndNode.ImageIndex = ndSource.ImageIndex;
                     ndNode.SelectedImageIndex = ndNode.ImageIndex;
-                    ndNodeOne.Remove();
+                    ndSource.Remove();
                 }
             }
             else //else code assumes that it's a file that needs to be moved
@@ -648,25 +648,25 @@ namespace FileBrowserDLL
                 int nRenameResult = this.RenameReplaceFile(sSrc, sDest);
                 if (nRenameResult == 1)
                 {
-                    TreeNode ndNode = new TreeNode(ndNodeOne.Text);
-                    ndNodeTwo.Nodes.Add(ndNode);
-                    ndNode.ImageIndex = ndNodeOne.ImageIndex;
+                    TreeNode ndNode = new TreeNode(ndSource.Text);
+                    ndDest.Nodes.Add(ndNode);
+                    ndNode.ImageIndex = ndSource.ImageIndex;
                     ndNode.SelectedImageIndex = ndNode.ImageIndex;
-                    ndNodeOne.Remove();			
+                    ndSource.Remove();			
                 }
                 else if(nRenameResult == 2)
                 {
-                    ndNodeOne.Remove();
+                    ndSource.Remove();
                 }
             }
         }
 		
 		//Copy or Move a folder (and child nodes) by code
-        private void CopyMoveFolder(TreeNode ndNodeOne, TreeNode ndNodeTwo, bool bCopy)
+        private void CopyMoveFolder(TreeNode ndSource, TreeNode ndDest, bool bCopy)
         {
 			//Build new path strings
-            string sSrc = ndNodeOne.Parent.FullPath + "\\" + ndNodeOne.Text;
-            string sDest = ndNodeTwo.FullPath + "\\" + ndNodeOne.Text;
+            string sSrc = ndSource.Parent.FullPath + "\\" + ndSource.Text;
+            string sDest = ndDest.FullPath + "\\" + ndSource.Text;
 
             //Create the new folder if it doesn't already exist
             if (!Directory.Exists(sDest))
@@ -684,31 +684,31 @@ namespace FileBrowserDLL
             }
 
 			//Create a new TreeNode object
-            TreeNode ndTempOne = new TreeNode(ndNodeOne.Text);
-            ndTempOne.ImageIndex = ndNodeOne.ImageIndex;
+            TreeNode ndTempOne = new TreeNode(ndSource.Text);
+            ndTempOne.ImageIndex = ndSource.ImageIndex;
             ndTempOne.SelectedImageIndex = ndTempOne.ImageIndex;
 
 			//Replicate the node structure under the target node
-			if(NodeContainsText(ndTempOne, ndNodeTwo))
+			if(NodeContainsText(ndTempOne, ndDest))
 			{
-				this.CreateNodeStructure(ndNodeOne, ndNodeTwo.Nodes[this.NodeTextPosition(ndNodeOne, ndNodeTwo)]);
+				this.CreateNodeStructure(ndSource, ndDest.Nodes[this.NodeTextPosition(ndSource, ndDest)]);
 			}
 			else
 			{
-                ndNodeTwo.Nodes.Add(ndTempOne);
-                this.CreateNodeStructure(ndNodeOne, ndTempOne);
+                ndDest.Nodes.Add(ndTempOne);
+                this.CreateNodeStructure(ndSource, ndTempOne);
 			}
 
             //Create sub-directories and sub-files
-            if (this.HasSubDirectories(ndNodeOne))
+            if (this.HasSubDirectories(ndSource))
             {
                 // The disk copy recurses separately from the tree copy; paths end in "\" so that
                 // GetDirectories and GetFiles list the folder's contents.
-                CreateFileStructure(ndNodeOne.FullPath + "\\", sDest, bCopy);   
+                CreateFileStructure(ndSource.FullPath + "\\", sDest, bCopy);   
             }
-            if (this.HasSubFiles(ndNodeOne))
+            if (this.HasSubFiles(ndSource))
             {
-                BatchCopyFiles(ndNodeOne, ndNodeTwo);
+                BatchCopyFiles(ndSource, ndDest);
             }
         }
 		
@@ -784,12 +784,12 @@ namespace FileBrowserDLL
         }
 		
 		//Copy files to target folder
-        private void BatchCopyFiles(TreeNode ndNodeOne, TreeNode ndNodeTwo)
+        private void BatchCopyFiles(TreeNode ndSource, TreeNode ndDest)
         {
-            // The destination is the folder of the same name inside ndNodeTwo, which matches the
+            // The destination is the folder of the same name inside ndDest, which matches the
             // layout that CopyMoveFolder has just created.
-            string sDest = ndNodeTwo.FullPath + "\\" + ndNodeOne.Text;
-            string[] sFiles = Directory.GetFiles(ndNodeOne.FullPath + "\\");
+            string sDest = ndDest.FullPath + "\\" + ndSource.Text;
+            string[] sFiles = Directory.GetFiles(ndSource.FullPath + "\\");
             for (int i = 0; i < sFiles.Length; i++)
             {
                 string[] sParts = sFiles[i].Split(cSlash);
@@ -937,11 +937,11 @@ namespace FileBrowserDLL
         }
 
 		//Check if the node contains text
-        private bool NodeContainsText(TreeNode ndNodeOne, TreeNode ndNodeTwo)
+        private bool NodeContainsText(TreeNode ndNode, TreeNode ndParent)
         {
-            for (int i = 0; i < ndNodeTwo.Nodes.Count; i++)
+            for (int i = 0; i < ndParent.Nodes.Count; i++)
             {
-                if (ndNodeTwo.Nodes[i].Text == ndNodeOne.Text)
+                if (ndParent.Nodes[i].Text == ndNode.Text)
                 {
                     return true;
                 }
@@ -949,11 +949,11 @@ namespace FileBrowserDLL
             return false;
         }
 
-        private int NodeTextPosition(TreeNode ndNodeOne, TreeNode ndNodeTwo)
+        private int NodeTextPosition(TreeNode ndNode, TreeNode ndParent)
         {
-            for (int i = 0; i < ndNodeTwo.Nodes.Count; i++)
+            for (int i = 0; i < ndParent.Nodes.Count; i++)
             {
-                if (ndNodeTwo.Nodes[i].Text == ndNodeOne.Text)
+                if (ndParent.Nodes[i].Text == ndNode.Text)
                 {
                     return i;
                 }
@@ -1272,7 +1272,7 @@ namespace FileBrowserDLL
 	            if (CutCopyEffect == DragDropEffects.Move)
 	            {
 	                // The cut node gets its normal icon back before the move, because
-	                // MoveFileFolder copies ndNodeOne.ImageIndex onto the new node.
+	                // MoveFileFolder copies ndSource.ImageIndex onto the new node.
 	                ndCutCopy.ImageIndex = IconHelper.GetIndexFromCut(ndCutCopy.ImageIndex);
 	                ndCutCopy.SelectedImageIndex = IconHelper.GetIndexFromCut(ndCutCopy.SelectedImageIndex);
 	                MoveFileFolder(ndCutCopy, tvFileView.SelectedNode);
