@@ -741,7 +741,7 @@ namespace FileBrowserDLL
         }
 		
 		//Recursive method for creation folder structure
-        private void CreateFileStructure(string sPath, string sPathTwo, bool bCopy)
+        private void CreateFileStructure(string sPath, string sDest, bool bCopy)
         {
             string[] sDirs = Directory.GetDirectories(sPath);
             for (int i = 0; i < sDirs.Length; i++)
@@ -749,35 +749,35 @@ namespace FileBrowserDLL
                 string[] sParts = sDirs[i].Split(cSlash);
                 // A destination folder that already exists is merged into by recursing, rather
                 // than being created or moved.
-                if (!Directory.Exists(sPathTwo + "\\" + sParts[sParts.Length - 1]))
+                if (!Directory.Exists(sDest + "\\" + sParts[sParts.Length - 1]))
                 {
 					if(bCopy)
 					{
-						Directory.CreateDirectory(sPathTwo + "\\" + sParts[sParts.Length - 1], dsSecurity);
+						Directory.CreateDirectory(sDest + "\\" + sParts[sParts.Length - 1], dsSecurity);
 						if (this.HasSubDirectories(sDirs[i] + "\\"))
 						{
-							CreateFileStructure(sDirs[i] + "\\", sPathTwo + "\\" + sParts[sParts.Length - 1], bCopy);
+							CreateFileStructure(sDirs[i] + "\\", sDest + "\\" + sParts[sParts.Length - 1], bCopy);
 						}
 						if (this.HasSubFiles(sDirs[i] + "\\"))
 						{
-							BatchCopyFiles(sDirs[i] + "\\", sPathTwo + "\\" + sParts[sParts.Length - 1]);
+							BatchCopyFiles(sDirs[i] + "\\", sDest + "\\" + sParts[sParts.Length - 1]);
 						}
 					}
 					else
 					{
 						// Directory.Move takes the folder's files with it.
-						Directory.Move(sDirs[i], sPathTwo + "\\" + sParts[sParts.Length - 1]);
+						Directory.Move(sDirs[i], sDest + "\\" + sParts[sParts.Length - 1]);
 					}
                 }
                 else
                 {
                     if (this.HasSubDirectories(sDirs[i] + "\\"))
                     {
-                        CreateFileStructure(sDirs[i] + "\\", sPathTwo + "\\" + sParts[sParts.Length - 1], bCopy);
+                        CreateFileStructure(sDirs[i] + "\\", sDest + "\\" + sParts[sParts.Length - 1], bCopy);
                     }
                     if (this.HasSubFiles(sDirs[i] + "\\"))
                     {
-                        BatchCopyFiles(sDirs[i] + "\\", sPathTwo + "\\" + sParts[sParts.Length - 1]);
+                        BatchCopyFiles(sDirs[i] + "\\", sDest + "\\" + sParts[sParts.Length - 1]);
                     }
                 }
             }
@@ -822,20 +822,20 @@ namespace FileBrowserDLL
             }
         }
 
-        private void BatchCopyFiles(string sPath, string sPathTwo)
+        private void BatchCopyFiles(string sPath, string sDest)
         {
             string[] sFiles = Directory.GetFiles(sPath);
             for (int i = 0; i < sFiles.Length; i++)
             {
                 string[] sParts = sFiles[i].Split(cSlash);
-                if (File.Exists(sPathTwo + "\\" + sParts[sParts.Length - 1]))
+                if (File.Exists(sDest + "\\" + sParts[sParts.Length - 1]))
                 {
-                    DialogResult drResult = MessageBox.Show("File" + sPathTwo + "\\" + sParts[sParts.Length - 1] + " Already Exists. Do You Want To Overwrite It?", "Overwrite File", MessageBoxButtons.OKCancel, MessageBoxIcon.Question);
+                    DialogResult drResult = MessageBox.Show("File" + sDest + "\\" + sParts[sParts.Length - 1] + " Already Exists. Do You Want To Overwrite It?", "Overwrite File", MessageBoxButtons.OKCancel, MessageBoxIcon.Question);
                     if (drResult == DialogResult.OK)
                     {
 						try
 						{
-	                        File.Copy(sFiles[i], sPathTwo + "\\" + sParts[sParts.Length - 1], true);
+	                        File.Copy(sFiles[i], sDest + "\\" + sParts[sParts.Length - 1], true);
 						}
 						catch(IOException e)
 						{
@@ -850,7 +850,7 @@ namespace FileBrowserDLL
                 }
                 else
                 {
-                    File.Copy(sFiles[i], sPathTwo + "\\" + sParts[sParts.Length - 1]);
+                    File.Copy(sFiles[i], sDest + "\\" + sParts[sParts.Length - 1]);
                 }
             }
         }
