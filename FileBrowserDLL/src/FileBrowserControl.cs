@@ -1529,9 +1529,9 @@ namespace FileBrowserDLL
             if (this.sExtText != null)
             {
                 this.tvFileView.SelectedNode.Text = this.sExtText;
-                string[] sTree = this.sExtText.Split(cDot);
-                this.tvFileView.SelectedNode.ImageIndex = IconHelper.GetImageIndex("." + sTree[sTree.Length - 1]);
-                this.tvFileView.SelectedNode.SelectedImageIndex = IconHelper.GetImageIndex("." + sTree[sTree.Length - 1]);
+                string[] sParts = this.sExtText.Split(cDot);
+                this.tvFileView.SelectedNode.ImageIndex = IconHelper.GetImageIndex("." + sParts[sParts.Length - 1]);
+                this.tvFileView.SelectedNode.SelectedImageIndex = IconHelper.GetImageIndex("." + sParts[sParts.Length - 1]);
                 this.sExtText = null;
             }
             this.tmRenameTimer.Enabled = false;
@@ -1985,16 +1985,16 @@ namespace FileBrowserDLL
 		//Recursive method to create tree structure of TreeViewOne in TreeViewTwo
         private void CreateNodeStructure(TreeNode ndNode, string sPath)
         {
-            string[] strDirs = null;
-            string[] strFiles = null;
+            string[] strParts = null;
+            string[] strDotParts = null;
 
             if (this.HasSubDirectories(sPath))
             {
                 string[] sDir = Directory.GetDirectories(sPath);
                 for (int i = 0; i < sDir.Length; i++)
                 {
-                    strDirs = sDir[i].Split(cSlash);
-                    TreeNode ndTempNode = new TreeNode(strDirs[strDirs.Length - 1]);
+                    strParts = sDir[i].Split(cSlash);
+                    TreeNode ndTempNode = new TreeNode(strParts[strParts.Length - 1]);
 
                     ndTempNode.ImageIndex = 0;
                     ndTempNode.SelectedImageIndex = ndTempNode.ImageIndex;
@@ -2014,13 +2014,13 @@ namespace FileBrowserDLL
                 string[] sFile = Directory.GetFiles(sPath);
                 for (int i = 0; i < sFile.Length; i++)
                 {
-                    strDirs = sFile[i].Split(cSlash);
+                    strParts = sFile[i].Split(cSlash);
                     // Splitting the full path on '.' means a dot in a folder name can give a wrong
                     // extension for a file that has none.
-                    strFiles = sFile[i].Split(cDot);
-                    TreeNode ndTempNode = new TreeNode(strDirs[strDirs.Length - 1]);
+                    strDotParts = sFile[i].Split(cDot);
+                    TreeNode ndTempNode = new TreeNode(strParts[strParts.Length - 1]);
 
-                    ndTempNode.ImageIndex = IconHelper.GetImageIndex("." + strFiles[strFiles.Length - 1]);
+                    ndTempNode.ImageIndex = IconHelper.GetImageIndex("." + strDotParts[strDotParts.Length - 1]);
                     ndTempNode.SelectedImageIndex = ndTempNode.ImageIndex;
 
                     //add a new child file to the parent folder in the tree view
