@@ -5,7 +5,7 @@ using Xunit;
 
 namespace FileManager.Tests
 {
-    public class JobTests
+    public class FileBrowserControlTests
     {
         [Fact]
         public void CreateFolderNumbersEachNewFolder()
